@@ -40,18 +40,19 @@ namespace BE_Ws_Afip
         }
 
         /// <summary>
-        /// Both serialize stages call WriteOuput, so the log gets an entry at each of them.
+        /// The request is logged once serialized and the response before it is deserialized.
         /// </summary>
         public override void ProcessMessage(SoapMessage message)
         {
             switch (message.Stage)
             {
                 case SoapMessageStage.BeforeSerialize:
+                    break;
                 case SoapMessageStage.AfterSerialize:
-                    WriteOuput(message);
+                    WriteInput(message);
                     break;
                 case SoapMessageStage.BeforeDeserialize:
-                    WriteInput(message);
+                    WriteOuput(message);
                     break;
                 case SoapMessageStage.AfterDeserialize:
                     break;
