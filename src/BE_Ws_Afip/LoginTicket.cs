@@ -119,7 +119,7 @@ namespace BE_Ws_Afip
                 Service = argServicio;
                 if (_verboseMode)
                     FuncionesComunes.AppendStrFile(ArchLog, FuncionesComunes.Now() + XmlLoginTicketRequest.OuterXml,
-                        (short) 512);
+                        512);
             }
             catch (Exception exc)
             {
@@ -144,9 +144,9 @@ namespace BE_Ws_Afip
                 {
                     FuncionesComunes.AppendStrFile(ArchLog,
                         FuncionesComunes.Now() + "***Firmando con: " + certFirmante.Subject
-                        , (short) 512);
+                        , 512);
                     FuncionesComunes.AppendStrFile(ArchLog,
-                        FuncionesComunes.Now() + XmlLoginTicketRequest.OuterXml, (short) 512);
+                        FuncionesComunes.Now() + XmlLoginTicketRequest.OuterXml, 512);
                 }
 
                 // Convierte el LoginTicketRequest a bytes, firma y encode
@@ -172,11 +172,11 @@ namespace BE_Ws_Afip
                 if (_verboseMode)
                 {
                     FuncionesComunes.AppendStrFile(ArchLog,
-                        FuncionesComunes.Now() + "***Llamando al WSAA en URL: " + argUrlWsaa, (short) 512);
+                        FuncionesComunes.Now() + "***Llamando al WSAA en URL: " + argUrlWsaa, 512);
                     FuncionesComunes.AppendStrFile(ArchLog, FuncionesComunes.Now() + "***Argumento en el request:",
-                        (short) 512);
+                        512);
                     FuncionesComunes.AppendStrFile(ArchLog,
-                        FuncionesComunes.Now() + "(" + loginTicketResponse.Length + " caracteres)", (short) 512);
+                        FuncionesComunes.Now() + "(" + loginTicketResponse.Length + " caracteres)", 512);
                 }
 
                 // This callback is process-wide through ServicePointManager and replaces any
@@ -191,9 +191,9 @@ namespace BE_Ws_Afip
                 if (_verboseMode)
                 {
                     FuncionesComunes.AppendStrFile(ArchLog,
-                        FuncionesComunes.Now() + "***LoguinTicketResponse: ", (short) 512);
+                        FuncionesComunes.Now() + "***LoguinTicketResponse: ", 512);
                     FuncionesComunes.AppendStrFile(ArchLog,
-                        FuncionesComunes.Now() + "(" + (strResultado ?? "").Length + " caracteres)", (short) 512);
+                        FuncionesComunes.Now() + "(" + (strResultado ?? "").Length + " caracteres)", 512);
                 }
             }
             catch (Exception exc)

@@ -20,6 +20,6 @@ namespace Comunes
         }
 
         public static void AppendStrFile(string archivo, string formato, params object[] args) =>
-            AppendStrFile(archivo, string.Format(formato, args), (short) 512);
+            AppendStrFile(archivo, string.Format(formato, args), 512);
     }
 }
