@@ -85,9 +85,7 @@ namespace BE_Ws_Afip
                 {
                     // Any read or parse failure of the cache file aborts the call instead of
                     // requesting a new ticket, so a corrupt file must be removed by hand.
-                    var eyelog = new Exception("***Error al abrir: " + archivoAuxiliar + " : " + exc.Message);
-                  
-                    throw eyelog;
+                    throw new Exception("***Error al abrir: " + archivoAuxiliar + " : " + exc.Message);
                 }
             }
 
@@ -123,9 +121,8 @@ namespace BE_Ws_Afip
             }
             catch (Exception exc)
             {
-                var eyelog = new Exception("***Error GENERANDO el LoginTicketRequest : " + exc.Message +
-                                           exc.StackTrace);
-                throw eyelog;
+                throw new Exception("***Error GENERANDO el LoginTicketRequest : " + exc.Message +
+                                    exc.StackTrace);
             }
 
 
@@ -160,8 +157,7 @@ namespace BE_Ws_Afip
             }
             catch (Exception exc)
             {
-                var eyelog = new Exception("***Error FIRMANDO el LoginTicketRequest : " + exc.Message);
-                throw eyelog;
+                throw new Exception("***Error FIRMANDO el LoginTicketRequest : " + exc.Message);
             }
 
 
@@ -198,8 +194,7 @@ namespace BE_Ws_Afip
             }
             catch (Exception exc)
             {
-                var eyelog = new Exception("***Error INVOCANDO al servicio WSAA : " + exc.Message);
-                throw eyelog;
+                throw new Exception("***Error INVOCANDO al servicio WSAA : " + exc.Message);
             }
 
 
@@ -221,8 +216,7 @@ namespace BE_Ws_Afip
             }
             catch (Exception exc)
             {
-                var eyelog = new Exception("***Error ANALIZANDO el LoginTicketResponse : " + exc.Message);
-                throw eyelog;
+                throw new Exception("***Error ANALIZANDO el LoginTicketResponse : " + exc.Message);
             }
 
             // Returns the raw response XML, the same shape as the cached text returned earlier.
