@@ -57,15 +57,15 @@ namespace BE_Ws_Afip
         private byte[] Transform(byte[] input, ICryptoTransform cryptoTransform)
         {
             var memStrm = new MemoryStream();
-            var crytoStrm = new CryptoStream(memStrm, cryptoTransform, CryptoStreamMode.Write);
-            crytoStrm.Write(input, 0, input.Length);
-            crytoStrm.FlushFinalBlock();
+            var cryptoStrm = new CryptoStream(memStrm, cryptoTransform, CryptoStreamMode.Write);
+            cryptoStrm.Write(input, 0, input.Length);
+            cryptoStrm.FlushFinalBlock();
 
             memStrm.Position = 0;
             var result = new byte[memStrm.Length];
             memStrm.Read(result, 0, result.Length);
             memStrm.Close();
-            crytoStrm.Close();
+            cryptoStrm.Close();
             return result;
         }
     }

@@ -52,7 +52,7 @@ namespace BE_Ws_Afip
                     WriteInput(message);
                     break;
                 case SoapMessageStage.BeforeDeserialize:
-                    WriteOuput(message);
+                    WriteOutput(message);
                     break;
                 case SoapMessageStage.AfterDeserialize:
                     break;
@@ -84,7 +84,7 @@ namespace BE_Ws_Afip
         /// Reads the original stream into the buffer first, then logs it and rewinds so later
         /// stages read from the start.
         /// </summary>
-        private void WriteOuput(SoapMessage message)
+        private void WriteOutput(SoapMessage message)
         {
             Copy(_oldStream, _newStream);
             var fs = new FileStream(_fileName, FileMode.Append, FileAccess.Write);
