@@ -28,9 +28,9 @@ namespace BE_Ws_Afip
         public byte[] CertificadoFirmante;
 
         // Valida los certificados ssl (https)
-        private bool AcceptAllCerts(object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        private bool ValidaCertificados(object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
-            // Despite the name, the connection is accepted only when the certificate chain
+            // The connection is accepted only when the certificate chain
             // validated with no policy errors.
             return sslPolicyErrors == SslPolicyErrors.None;
         }
@@ -50,7 +50,7 @@ namespace BE_Ws_Afip
             CertificadosX509Lib.VerboseMode = argVerbose;
 
 
-            string loginTicketResponse;
+            string cmsFirmadoBase64;
             var strResultado = "";
             XmlNode uniqueIdNode;
             XmlNode generationTimeNode;
@@ -149,11 +149,11 @@ namespace BE_Ws_Afip
                 // Convierte el LoginTicketRequest a bytes, firma y encode
                 var msgBytes = Encoding.UTF8.GetBytes(XmlLoginTicketRequest.OuterXml);
                 // The signed CMS envelope embeds the request XML; its Base64 text is what the
-                // service receives, despite the variable's name.
+                // service receives.
                 var encodedSignedCms = CertificadosX509Lib.FirmaBytesMensaje(msgBytes, certFirmante);
 
                 // Convierte a Base64
-                loginTicketResponse = Convert.ToBase64String(encodedSignedCms);
+                cmsFirmadoBase64 = Convert.ToBase64String(encodedSignedCms);
             }
             catch (Exception exc)
             {
@@ -172,17 +172,17 @@ namespace BE_Ws_Afip
                     FuncionesComunes.AppendStrFile(ArchLog, FuncionesComunes.Now() + "***Argumento en el request:",
                         512);
                     FuncionesComunes.AppendStrFile(ArchLog,
-                        FuncionesComunes.Now() + "(" + loginTicketResponse.Length + " caracteres)", 512);
+                        FuncionesComunes.Now() + "(" + cmsFirmadoBase64.Length + " caracteres)", 512);
                 }
 
                 // This callback is process-wide through ServicePointManager and replaces any
                 // handler set elsewhere.
-                ServicePointManager.ServerCertificateValidationCallback = AcceptAllCerts;
+                ServicePointManager.ServerCertificateValidationCallback = ValidaCertificados;
                 var servicioWsaa = new LoginCMSClient(LoginCMSClient.EndpointConfiguration.LoginCms, argUrlWsaa);
                
                 // Blocks on the async call; the caller gets a synchronous result and any fault is
                 // rewrapped below with only its message.
-                var wsaaResponde = servicioWsaa.loginCmsAsync(loginTicketResponse).GetAwaiter().GetResult();
+                var wsaaResponde = servicioWsaa.loginCmsAsync(cmsFirmadoBase64).GetAwaiter().GetResult();
                 strResultado = wsaaResponde.loginCmsReturn;
                 if (_verboseMode)
                 {
