@@ -18,7 +18,7 @@ namespace BE_Ws_Afip
 
         public uint UniqueId; // Entero de 32 bits sin signo que identifica el requerimiento
         public DateTime GenerationTime; // Momento en que fue generado el requerimiento
-        public DateTime ExpirationTime; // Momento en el que exp ira la solicitud
+        public DateTime ExpirationTime; // Momento en el que expira la solicitud
         public string Service; // Identificacion del WSN para el cual se solicita el TA
         public string Sign; // Firma de seguridad recibida en la respuesta
         public string Token; // Token de seguridad recibido en la respuesta
